@@ -345,7 +345,7 @@ public class Scene : MonoBehaviour {
         Block block = GetBlockOn();
         if (block != null)
         {
-            Bounds bound = block.gameObject.GetCombineRenderBound();
+            Bounds bound = Utility.GetCombineRenderBound(block.gameObject);
             Stone stone = GameManager.Instance.CurrentStone;
             Vector3 stonepos = stone.Position;
             // Casts from far above at x = 0 so the stone lands on the track's centre line, 5 units

@@ -197,7 +197,7 @@ public class SkillItem : MonoBehaviour {
 	}
 	void OnBuy()
 	{
-		UIManager.Instance.skillUI.HideAllGuide();
+		UIManager.Instance.guideUI.HideAllGuide();
 
 		if(nextLevelUpgrade == null)
 			return ;

@@ -2,20 +2,12 @@ using UnityEngine;
 using System.Collections.Generic;
 
 /// <summary>
-/// List of skill rows plus the first-time guide overlay that lifts guided widgets above a dark
-/// background.
+/// List of skill rows; the first-time guides go through UIManager's GuideUI overlay.
 /// </summary>
 public class SkillUI : MonoBehaviour {
 
 	public SkillItem[] AllSkillItems;
 	public GameObject ScrollView;
-	
-	public GameObject guideBlackBG;
-	public GameObject guideObject;
-	public GuideArrow guideArrow;
-	public int GuideDepthOffset = 30;
-	
-	List<GameObject> CurrentGuidedObjects = new List<GameObject>();
 	
 	// Use this for initialization
 	void Start () {
@@ -35,7 +27,7 @@ public class SkillUI : MonoBehaviour {
 		// saved.
 		if(!guideData.HaveGuideSkill)
 		{
-			GuideUIObject(AllSkillItems[0].gameObject, true);
+			UIManager.Instance.guideUI.GuideUIObject(AllSkillItems[0].gameObject, true);
 			guideData.HaveGuideSkill = true;
 			DataCenter.Instance.SaveGameGuideData();
 		}
@@ -55,7 +47,7 @@ public class SkillUI : MonoBehaviour {
 			temp.y = -1237;
 			ScrollView.GetComponent<UIPanel>().clipOffset = temp;
 			ScrollView.GetComponent<UIScrollView>().UpdateScrollbars(false);
-			GuideUIObject(AllSkillItems[8].gameObject, true);
+			UIManager.Instance.guideUI.GuideUIObject(AllSkillItems[8].gameObject, true);
 			guideData.HaveGuideBuff = 1;
 			DataCenter.Instance.SaveGameGuideData();
 		}
@@ -91,63 +83,4 @@ public class SkillUI : MonoBehaviour {
 		return AllSkillItems[3].Refresh();
 	}
 
-	/// <summary>
-	/// Raising depth by GuideDepthOffset draws the guided widgets above the black background;
-	/// hiding subtracts the same amount. The list keeps each object from being shifted twice.
-	/// </summary>
-	public void GuideUIObject(GameObject objectToGuide, bool show)
-	{
-		if(show )
-		{
-			guideBlackBG.SetActive(true);
-			guideObject.SetActive(true);
-		}
-
-		// Pause follows show even when the object is already guided or not in the list.
-		GameManager.Instance.Pause(show);
-		guideArrow.transform.parent.gameObject.SetActive(show);
-		UIWidget[] widgets = objectToGuide.GetComponentsInChildren<UIWidget>();
-		if(show)
-		{
-			if(CurrentGuidedObjects.Contains(objectToGuide))
-			{
-				return ;
-			}
-			CurrentGuidedObjects.Add(objectToGuide);
-			
-
-			guideArrow.trackObject = objectToGuide;
-			
-			foreach(UIWidget temp in widgets)
-			{
-				temp.depth += GuideDepthOffset;
-			}
-		}
-		else
-		{
-			if(!CurrentGuidedObjects.Contains(objectToGuide))
-			{
-				return ;
-			}
-			CurrentGuidedObjects.Remove(objectToGuide);
-			
-			foreach(UIWidget temp in widgets)
-			{
-				temp.depth -= GuideDepthOffset;
-			}
-		}
-	}
-	
-	public void HideAllGuide()
-	{
-		// Each call removes index 0 from the list, so the loop ends once every guided object is
-		// restored.
-		while(CurrentGuidedObjects.Count > 0)
-		{
-			GuideUIObject(CurrentGuidedObjects[0],false);
-		}
-		
-		guideBlackBG.SetActive(false);
-		guideObject.SetActive(false);
-	}
 }

@@ -5,7 +5,7 @@ using System.Collections;
 /// Slides in from originalPosition - MoveVector, overshoots by Offset along the move direction,
 /// then settles back. FadeOut slides back out and deactivates.
 /// </summary>
-public class MoveFadeInUI : MonoBehaviour {
+public class FadeInUI : MonoBehaviour {
 	
 	public Vector3 MoveVector;
 	public float FadeTime = 0.3f;
