@@ -12,6 +12,8 @@ public static partial class SceneBuilder
     public const int EffectCount = 13;      // PrefabManager.CreateEffect uses 0..12
     public const int AudioClipCount = 89;   // SoundManager uses up to 88
     const int BrokenPropCount = 4;
+    // BaseObject.BrokenBigGold clones AllProps[74] for each gold a broken prop gives (GenerateGoldNumber).
+    public const int BigGoldPropIndex = 74;
 
     static void FillPrefabManager(PrefabManager pm, Prop[] props)
     {
@@ -20,11 +22,12 @@ public static partial class SceneBuilder
         pm.BuffUpdateConfig = Text("BuffUpgrade");
         pm.PropConfig = Text("PropConfig");
 
-        pm.AllProps = new GameObject[props.Length];
+        pm.AllProps = new GameObject[Mathf.Max(props.Length, BigGoldPropIndex + 1)];
         for (int i = 0; i < props.Length; i++)
         {
             pm.AllProps[i] = Prefab(MakeProp(i, props[i], pm.AllProps));
         }
+        pm.AllProps[BigGoldPropIndex] = Prefab(MakeBigGold());
         pm.BrokenProps = new GameObject[BrokenPropCount];
         for (int i = 0; i < BrokenPropCount; i++)
         {
@@ -202,6 +205,18 @@ public static partial class SceneBuilder
                 }
         }
         script.prop = index;
+        return root;
+    }
+
+    // The gold a broken prop throws out ahead of the stone: a solid ball that lands on the track
+    // and is collected when the stone touches it.
+    static GameObject MakeBigGold()
+    {
+        GameObject root = new GameObject("BigGold");
+        Mesh(Child(root, "Mesh"));
+        Body(root, 5, false);
+        Sphere(root, 0.5f, false);
+        root.AddComponent<BigGold>();
         return root;
     }
 

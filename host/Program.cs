@@ -206,6 +206,13 @@ public class Host
             return;
         }
         string message = words[2];
+        // Only what the platform itself sends (OnApplicationPause, ...): the game's own methods and the
+        // services' answers (a purchase result) are not the user's to send.
+        if (!message.StartsWith("OnApplication", StringComparison.Ordinal))
+        {
+            Console.WriteLine("only platform messages: OnApplicationPause, OnApplicationFocus, OnApplicationQuit");
+            return;
+        }
         if (words.Length < 4)
         {
             go.SendMessage(message, SendMessageOptions.DontRequireReceiver);

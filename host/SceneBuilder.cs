@@ -15,6 +15,8 @@ public class SceneOptions
     // The simulated screen the UI is laid out for (Screen.width/height when those are set).
     public int ScreenWidth = 720;
     public int ScreenHeight = 1280;
+    // Random's seed, so a typed session replays the same run.
+    public int Seed = 1;
 }
 
 // What the scene holds, for the program and the tests.
@@ -39,6 +41,7 @@ public static partial class SceneBuilder
     {
         if (o == null) o = new SceneOptions();
         if (o.ResetEngine) EngineHost.Reset();
+        UnityEngine.Random.InitState(o.Seed);
         BuiltScene scene = new BuiltScene();
         EngineHost.LoadScene(() => BuildObjects(o, scene));
         return scene;

@@ -304,6 +304,7 @@ public static partial class SceneBuilder
         Button(shop, "RestorePurchaseButton", panel, "RestorePurchase", -170, -400, "restorePurchase", 300);
         Button(shop, "CloseShopButton", panel, "OnCloseShop", 170, -400, "close", 300);
         common.Shop = shop;
+        Raise(shop);
         shop.SetActive(false);
 
         common.ExitDlg = UI(panel, "ExitDlg", 0, 0);
@@ -447,9 +448,9 @@ public static partial class SceneBuilder
         GameObject points = UI(detail, "Points", 0, 0);
         missions.CurrentMissionPropPoints = Label(points, "PointsLabel", "", 0, 0);
         missions.CurrentSelectMissionDesc = Label(detail, "MissionDesc", "", 0, -60);
+        // The fill sprite sits under its bar: MissionUI hides the bar through the fill's parent.
         GameObject progress = UI(detail, "Progress", 0, -120);
-        missions.CurrentSelectMissionProgress = progress.AddComponent<UISprite>();
-        missions.CurrentSelectMissionProgress.spriteName = "progress";
+        missions.CurrentSelectMissionProgress = Sprite(progress, "Fill", "progress", 0, 0);
         missions.CurrentSelectMissionProgressLbl = Label(progress, "ProgressLabel", "", 0, 0);
         GameObject unlock = Button(detail, "UnlockMissionButton", panel, "OnUnlockCurrentMission", 0, -230, "unlockNow", 300);
         Sprite(unlock, "GemIcon", "gem", 90, -30);
@@ -579,6 +580,14 @@ public static partial class SceneBuilder
         dialogs.Loading = UI(panel, "Loading", 0, 0);
         dialogs.Loading.AddComponent<LoadingCircle>();
         Label(dialogs.Loading, "Text", T("loading"), 0, -80);
+        Raise(panel);
+    }
+
+    // Pop-ups (the shop, the dialogs) are drawn above the guide's dark background, so they take clicks
+    // while a guide shows.
+    static void Raise(GameObject popup)
+    {
+        foreach (UIWidget w in popup.GetComponentsInChildren<UIWidget>(true)) w.depth += 2 * GuideBlockerDepth;
     }
 
     static void BuildCommonGuide(GameObject panel)

@@ -610,9 +610,8 @@ public class GameManager : MonoBehaviour
 			bool haveUsedMaxCont = this.ContinuedTimes >= 2;
 			if (DataCenter.Instance.GetGameGuideData().HaveGuideContinue)
 			{
-				// Continue price is 1, 2, 4 for the first three continues; from the third on it
-				// switches to (ContinuedTimes - 1) * 2.
-				GameUI.Instance.ShowContinue((!haveUsedMaxCont) ? ((int)Mathf.Pow(2f, (float)this.ContinuedTimes)) : ((this.ContinuedTimes - 1) * 2), haveUsedMaxCont);
+				// Continue price is 1, 2, 4 for the three continues; the third is the last one.
+				GameUI.Instance.ShowContinue((!haveUsedMaxCont) ? ((int)Mathf.Pow(2f, (float)this.ContinuedTimes)) : (this.ContinuedTimes * 2), haveUsedMaxCont);
 			}
 			else if (DataCenter.Instance.GetGameGuideData().HavePlayedOneTime)
 			{
@@ -870,14 +869,14 @@ public class GameManager : MonoBehaviour
 	{
 		this.AddScore(this.FlyOneMeterScore, false);
 		this.flyMeterPerGold++;
-		// Every OneGoldFlyMeters meters of flight costs that many gold; when gold cannot cover it
-		// the flight ends and the stone gets a protected window.
+		// Every OneGoldFlyMeters meters of flight costs one gold; when no gold is left the flight
+		// ends and the stone gets a protected window.
 		if (this.flyMeterPerGold >= this.OneGoldFlyMeters)
 		{
 			this.flyMeterPerGold = 0;
-			if (DataCenter.Instance.GetGameData().gold.Value >= this.OneGoldFlyMeters)
+			if (DataCenter.Instance.GetGameData().gold.Value >= 1)
 			{
-				this.AddGold(-this.OneGoldFlyMeters);
+				this.AddGold(-1);
 			}
 			else
 			{

@@ -69,8 +69,9 @@ public class GameUI : MonoBehaviour
         SetEnergy(0, false);
         UpdateMaxScoreLabel();
         UIManager.Instance.commonUI.UpdateGemsAndGoldLabel();
-        // Flying costs gold, so the button is offered only when the first meters can be paid.
-        FlyButton.SetActive(DataCenter.Instance.GetGameData().gold.Value >= GameManager.Instance.OneGoldFlyMeters);
+        // Flying costs gold (one for every OneGoldFlyMeters meters), so the button is offered only
+        // when the first meters can be paid.
+        FlyButton.SetActive(DataCenter.Instance.GetGameData().gold.Value >= 1);
         ShowMissionTarget(true, 3f);
     }
 

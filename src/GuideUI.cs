@@ -68,6 +68,19 @@ public class GuideUI : MonoBehaviour {
 		}
 	}
 	
+	// The overlay belongs to the guided panel, as the skill panel's own overlay did: when that
+	// panel closes under it (the back key), the guide goes with it and the game resumes.
+	void Update () {
+		foreach(GameObject guided in CurrentGuidedObjects)
+		{
+			if(guided == null || !guided.activeInHierarchy)
+			{
+				HideAllGuide();
+				return;
+			}
+		}
+	}
+
 	public void HideAllGuide()
 	{
 		// Each call removes index 0 from the list, so the loop ends once every guided object is

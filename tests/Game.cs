@@ -26,8 +26,10 @@ public sealed class Game : IDisposable
 
 	public void Load(StoneLanguange lang = StoneLanguange.EN)
 	{
-		UnityEngine.Random.InitState(1);
 		Scene = SceneBuilder.Build(new SceneOptions { Language = lang, ServerFileUrl = Server.AddressFileUrl });
+		// A start is a new process in the program: the game's plain singletons begin anew too.
+		foreach (Type t in new[] { typeof(DataCenter), typeof(MissionManager), typeof(BuffManager), typeof(PropManager), typeof(ControllerManager) })
+			t.GetField("Instance").SetValue(null, Activator.CreateInstance(t, true));
 		Host = new Host(Scene);
 		Host.Frames(3);
 	}

@@ -67,7 +67,13 @@ namespace UnityEngine
 			set
 			{
 				m_IsKinematic = value;
-				if (value) ClearForces();
+				// As in Unity, a body made kinematic stops: it keeps no velocity of its own.
+				if (value)
+				{
+					ClearForces();
+					m_Velocity = Vector3.zero;
+					m_AngularVelocity = Vector3.zero;
+				}
 			}
 		}
 
