@@ -49,6 +49,16 @@ public sealed class Game : IDisposable
 	public SafeGameData Data { get { return DataCenter.Instance.GetGameData(); } }
 	public GameGuideData Guide { get { return DataCenter.Instance.GetGameGuideData(); } }
 
+	// Changes the saved data through the game's own DataCenter, then starts again on it: the main menu.
+	public Game Restart(Action change)
+	{
+		ToMenu();
+		change();
+		DataCenter.Instance.SaveAllData();
+		Load();
+		return ToMenu();
+	}
+
 	// Skips the intro to the main menu.
 	public Game ToMenu() { return Do("tap", "wait 1"); }
 

@@ -39,16 +39,13 @@ public class RunRuleTests
 	// main menu; Play then Start begins a run.
 	static Game Player(Game g, int mission, int gems)
 	{
-		g.ToMenu();
-		DataCenter.Instance.GetCurrentStoneData().CurrentMissionIndex = mission;
-		DataCenter.Instance.SaveStoneData();
-		g.Guide.HavePlayedOneTime = true;
-		g.Guide.HaveGuideSpin = 1;
-		DataCenter.Instance.SaveGameGuideData();
-		g.Data.gems.Value = gems;
-		DataCenter.Instance.SaveGameData();
-		g.Load();
-		return g.ToMenu();
+		return g.Restart(() =>
+		{
+			DataCenter.Instance.GetCurrentStoneData().CurrentMissionIndex = mission;
+			g.Guide.HavePlayedOneTime = true;
+			g.Guide.HaveGuideSpin = 1;
+			g.Data.gems.Value = gems;
+		});
 	}
 
 	static Game Run(Game g)

@@ -269,13 +269,7 @@ public class RunTests
 	// A player whose current mission is the given one (the ones before it passed).
 	static Game AtMission(Game g, int missionIndex, bool playedOnce)
 	{
-		g.ToMenu();
-		DataCenter.Instance.GetCurrentStoneData().CurrentMissionIndex = missionIndex;
-		DataCenter.Instance.SaveStoneData();
-		g.Guide.HavePlayedOneTime = playedOnce;
-		DataCenter.Instance.SaveGameGuideData();
-		g.Load();
-		return g.ToMenu();
+		return g.Restart(() => { DataCenter.Instance.GetCurrentStoneData().CurrentMissionIndex = missionIndex; g.Guide.HavePlayedOneTime = playedOnce; });
 	}
 
 	[Fact]

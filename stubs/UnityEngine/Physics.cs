@@ -113,7 +113,7 @@ namespace UnityEngine
 			float sign = 0f;
 			for (int i = 0; i < 3; i++)
 			{
-				float oi = Comp(lo, i), di = Comp(ld, i), h = Comp(s.half, i);
+				float oi = lo[i], di = ld[i], h = s.half[i];
 				if (MathF.Abs(di) < 1e-12f)
 				{
 					if (oi < -h || oi > h) return false;
@@ -168,14 +168,14 @@ namespace UnityEngine
 			Quaternion rot = wt.rot;
 			Vector3 sc = wt.scale;
 			s.collider = c;
-			s.ax = Rotate(rot, new Vector3(1f, 0f, 0f));
-			s.ay = Rotate(rot, new Vector3(0f, 1f, 0f));
-			s.az = Rotate(rot, new Vector3(0f, 0f, 1f));
+			s.ax = rot * new Vector3(1f, 0f, 0f);
+			s.ay = rot * new Vector3(0f, 1f, 0f);
+			s.az = rot * new Vector3(0f, 0f, 1f);
 			SphereCollider sphere = c as SphereCollider;
 			if (sphere != null)
 			{
 				s.sphere = true;
-				s.center = pos + Rotate(rot, Mul(sc, sphere.center));
+				s.center = pos + rot * Vector3.Scale(sc, sphere.center);
 				s.radius = MathF.Abs(sphere.radius) * MathF.Max(MathF.Abs(sc.x), MathF.Max(MathF.Abs(sc.y), MathF.Abs(sc.z)));
 				Vector3 r = new Vector3(s.radius, s.radius, s.radius);
 				s.half = r;
@@ -187,8 +187,8 @@ namespace UnityEngine
 			if (box != null)
 			{
 				s.sphere = false;
-				s.center = pos + Rotate(rot, Mul(sc, box.center));
-				Vector3 h = Mul(sc, box.size) * 0.5f;
+				s.center = pos + rot * Vector3.Scale(sc, box.center);
+				Vector3 h = Vector3.Scale(sc, box.size) * 0.5f;
 				s.half = new Vector3(MathF.Abs(h.x), MathF.Abs(h.y), MathF.Abs(h.z));
 				Vector3 e = new Vector3(
 					MathF.Abs(s.ax.x) * s.half.x + MathF.Abs(s.ay.x) * s.half.y + MathF.Abs(s.az.x) * s.half.z,
@@ -222,9 +222,9 @@ namespace UnityEngine
 			else
 			{
 				World pw = GetWorld(p);
-				w.pos = pw.pos + Rotate(pw.rot, Mul(pw.scale, t.localPosition));
-				w.rot = Mul(pw.rot, t.localRotation);
-				w.scale = Mul(pw.scale, t.localScale);
+				w.pos = pw.pos + pw.rot * Vector3.Scale(pw.scale, t.localPosition);
+				w.rot = pw.rot * t.localRotation;
+				w.scale = Vector3.Scale(pw.scale, t.localScale);
 			}
 			s_World[t] = w;
 			return w;
@@ -385,7 +385,7 @@ namespace UnityEngine
 					Vector3 axis = b.w.normalized;
 					float sin = MathF.Sin(angle * 0.5f);
 					Quaternion dq = new Quaternion(axis.x * sin, axis.y * sin, axis.z * sin, MathF.Cos(angle * 0.5f));
-					tr.rotation = Normalize(Mul(dq, tr.rotation));
+					tr.rotation = Normalize(dq * tr.rotation);
 				}
 			}
 		}
@@ -406,18 +406,18 @@ namespace UnityEngine
 			Vector3 spread = hi - lo;
 			int axis = spread.x >= spread.y && spread.x >= spread.z ? 0 : (spread.y >= spread.z ? 1 : 2);
 			if (s_SortKeys.Length < n) { s_SortKeys = new float[n * 2]; s_SortItems = new Shape[n * 2]; }
-			for (int i = 0; i < n; i++) { s_SortItems[i] = s_Shapes[i]; s_SortKeys[i] = Comp(s_Shapes[i].min, axis); }
+			for (int i = 0; i < n; i++) { s_SortItems[i] = s_Shapes[i]; s_SortKeys[i] = s_Shapes[i].min[axis]; }
 			Array.Sort(s_SortKeys, s_SortItems, 0, n);
 			for (int i = 0; i < n; i++) s_Shapes[i] = s_SortItems[i];
 			const float m = 0.05f;
 			for (int i = 0; i < n; i++)
 			{
 				Shape a = s_Shapes[i];
-				float end = Comp(a.max, axis) + m;
+				float end = a.max[axis] + m;
 				for (int j = i + 1; j < n; j++)
 				{
 					Shape b = s_Shapes[j];
-					if (Comp(b.min, axis) > end) break;
+					if (b.min[axis] > end) break;
 					if (a.min.x > b.max.x + m || b.min.x > a.max.x + m ||
 						a.min.y > b.max.y + m || b.min.y > a.max.y + m ||
 						a.min.z > b.max.z + m || b.min.z > a.max.z + m) continue;
@@ -857,31 +857,6 @@ namespace UnityEngine
 			if (float.IsNaN(v.y) || float.IsInfinity(v.y)) v.y = 0f;
 			if (float.IsNaN(v.z) || float.IsInfinity(v.z)) v.z = 0f;
 			return v;
-		}
-
-		static Vector3 Mul(Vector3 a, Vector3 b) { return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z); }
-
-		static float Comp(Vector3 v, int i) { return i == 0 ? v.x : i == 1 ? v.y : v.z; }
-
-		// q * v for a unit quaternion.
-		internal static Vector3 Rotate(Quaternion q, Vector3 v)
-		{
-			float x = q.x * 2f, y = q.y * 2f, z = q.z * 2f;
-			float xx = q.x * x, yy = q.y * y, zz = q.z * z, xy = q.x * y, xz = q.x * z, yz = q.y * z;
-			float wx = q.w * x, wy = q.w * y, wz = q.w * z;
-			return new Vector3(
-				(1f - (yy + zz)) * v.x + (xy - wz) * v.y + (xz + wy) * v.z,
-				(xy + wz) * v.x + (1f - (xx + zz)) * v.y + (yz - wx) * v.z,
-				(xz - wy) * v.x + (yz + wx) * v.y + (1f - (xx + yy)) * v.z);
-		}
-
-		static Quaternion Mul(Quaternion a, Quaternion b)
-		{
-			return new Quaternion(
-				a.w * b.x + a.x * b.w + a.y * b.z - a.z * b.y,
-				a.w * b.y + a.y * b.w + a.z * b.x - a.x * b.z,
-				a.w * b.z + a.z * b.w + a.x * b.y - a.y * b.x,
-				a.w * b.w - a.x * b.x - a.y * b.y - a.z * b.z);
 		}
 
 		static Quaternion Normalize(Quaternion q)

@@ -103,7 +103,7 @@ namespace UnityEngine
 
 		public void AddRelativeForce(Vector3 force, ForceMode mode = ForceMode.Force)
 		{
-			AddForce(Physics.Rotate(transform.rotation, force), mode);
+			AddForce(transform.rotation * force, mode);
 		}
 
 		public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force)
