@@ -1,6 +1,7 @@
 // The example host's placeholder prefabs: stones, props, broken props, blocks, effects and sounds,
 // made in code with the game's scripts and colliders and no art.
 using System.Collections.Generic;
+using Pathfinding.Serialization.JsonFx;
 using UnityEngine;
 
 public static partial class SceneBuilder
@@ -15,12 +16,13 @@ public static partial class SceneBuilder
     // BaseObject.BrokenBigGold clones AllProps[74] for each gold a broken prop gives (GenerateGoldNumber).
     public const int BigGoldPropIndex = 74;
 
-    static void FillPrefabManager(PrefabManager pm, Prop[] props)
+    static void FillPrefabManager(PrefabManager pm)
     {
         pm.StoneSkillConfig = new TextAsset[] { Text("StoneSkill0"), Text("StoneSkill1") };
         pm.StoneMissionConfigs = new TextAsset[] { Text("StoneMission0"), Text("StoneMission1") };
         pm.BuffUpdateConfig = Text("BuffUpgrade");
         pm.PropConfig = Text("PropConfig");
+        Prop[] props = JsonReader.Deserialize<Prop[]>(pm.PropConfig.text);
 
         pm.AllProps = new GameObject[Mathf.Max(props.Length, BigGoldPropIndex + 1)];
         for (int i = 0; i < props.Length; i++)

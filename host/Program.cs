@@ -223,7 +223,7 @@ public class Host
         foreach (MonoBehaviour mb in go.GetComponents<MonoBehaviour>())
         {
             MethodInfo m = FindMethod(mb.GetType(), message);
-            if (m != null && m.GetParameters().Length == 1)
+            if (m != null)
             {
                 Type type = m.GetParameters()[0].ParameterType;
                 value = type == typeof(string) ? arg : Convert.ChangeType(arg, type, CultureInfo.InvariantCulture);

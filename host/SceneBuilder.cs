@@ -10,8 +10,6 @@ public class SceneOptions
     public StoneLanguange Language = StoneLanguange.EN;
     // GameDataServer.ServerFileURL: the rank server's address file (RankServer.AddressFileUrl).
     public string ServerFileUrl;
-    // EngineHost.Reset() before loading (a fresh engine; the PlayerPrefs file stays).
-    public bool ResetEngine = true;
     // The simulated screen the UI is laid out for (Screen.width/height when those are set).
     public int ScreenWidth = 720;
     public int ScreenHeight = 1280;
@@ -22,12 +20,8 @@ public class SceneOptions
 // What the scene holds, for the program and the tests.
 public class BuiltScene
 {
-    public GameObject GameManagerObject;
     public GameManager GameManager;
-    public UIManager UIManager;
     public GameObject UIRoot;
-    public Camera UICamera;
-    public Camera SceneCamera;
     public int ScreenWidth, ScreenHeight;
 }
 
@@ -36,11 +30,12 @@ public static partial class SceneBuilder
     public const string UIRootName = "UIRoot";
     const int UILayer = 8;
 
-    // Loads the game's scene; the first frames (EngineHost.Step) then run the story intro.
+    // Loads the game's scene in a fresh engine (the PlayerPrefs file stays); the first frames
+    // (EngineHost.Step) then run the story intro.
     public static BuiltScene Build(SceneOptions o)
     {
         if (o == null) o = new SceneOptions();
-        if (o.ResetEngine) EngineHost.Reset();
+        EngineHost.Reset();
         UnityEngine.Random.InitState(o.Seed);
         BuiltScene scene = new BuiltScene();
         EngineHost.LoadScene(() => BuildObjects(o, scene));
@@ -60,12 +55,10 @@ public static partial class SceneBuilder
             PlayerPrefs.DeleteKey("ServerURL");
         }
 
-        Prop[] props = JsonReader.Deserialize<Prop[]>(Text("PropConfig").text);
         SceneConfig sceneConfig = JsonReader.Deserialize<SceneConfig>(Text("SceneConfig").text);
 
         // The managers. PrefabManager comes first: DataCenter reads its configs on first use.
         GameObject gm = new GameObject("GameManager");
-        scene.GameManagerObject = gm;
         PrefabManager prefabs = gm.AddComponent<PrefabManager>();
         GameManager game = gm.AddComponent<GameManager>();
         scene.GameManager = game;
@@ -88,7 +81,7 @@ public static partial class SceneBuilder
         gm.AddComponent<SafeVarManager>();
         gm.AddComponent<SoundManager>();
 
-        FillPrefabManager(prefabs, props);
+        FillPrefabManager(prefabs);
 
         // The world: track, camera, sky, light, shadow.
         GameObject sceneGo = new GameObject("Scene");
@@ -106,7 +99,6 @@ public static partial class SceneBuilder
         GameObject camGo = new GameObject("SceneCamera");
         Camera cam = camGo.AddComponent<Camera>();
         cam.fieldOfView = 60;
-        scene.SceneCamera = cam;
         SceneCamera sceneCamera = camGo.AddComponent<SceneCamera>();
         sceneCamera.mainCamera = cam;
         sceneCamera.GameCameraRotationX = 25;
@@ -126,7 +118,7 @@ public static partial class SceneBuilder
         GameObject shadow = new GameObject("ShadowProjector");
         shadow.AddComponent<ShadowProjector>();
 
-        BuildUI(o, scene, props);
+        BuildUI(scene);
     }
 
     // A config file from Resources/ as the TextAsset the scene assigns.

@@ -8,7 +8,7 @@ public static partial class SceneBuilder
     public const int GuideBlockerDepth = 20;
     static int W, H;
 
-    static void BuildUI(SceneOptions o, BuiltScene scene, Prop[] props)
+    static void BuildUI(BuiltScene scene)
     {
         W = scene.ScreenWidth;
         H = scene.ScreenHeight;
@@ -19,13 +19,11 @@ public static partial class SceneBuilder
         root.transform.position = new Vector3(0, 10000, 0);
         scene.UIRoot = root;
         UIManager ui = root.AddComponent<UIManager>();
-        scene.UIManager = ui;
         GameObject camGo = Child(root, "UICamera", new Vector3(0, 0, -500));
         Camera uiCam = camGo.AddComponent<Camera>();
         uiCam.orthographic = true;
         uiCam.orthographicSize = H / 2f;
         ui.UICamera = uiCam;
-        scene.UICamera = uiCam;
 
         GameObject common = Panel(root, "CommonUI");
         GameObject story = Panel(root, "StoryUI");
@@ -106,7 +104,7 @@ public static partial class SceneBuilder
 
     static PropShow MakePropShow(GameObject go, float size)
     {
-        PropShow show = go.GetComponent<PropShow>() ?? go.AddComponent<PropShow>();
+        PropShow show = go.AddComponent<PropShow>();
         FillPropShow(show, size);
         return show;
     }

@@ -220,12 +220,7 @@ public class GameUI : MonoBehaviour
         float leftTime = GameManager.Instance.ContinueGameTime;
         while (leftTime > 0)
         {
-            int seconds = (int)leftTime;
-            if (seconds < leftTime)
-            {
-                seconds++;
-            }
-            ContinueTimeLabel.text = seconds.ToString();
+            ContinueTimeLabel.text = Mathf.CeilToInt(leftTime).ToString();
             yield return null;
             leftTime -= Time.deltaTime;
         }

@@ -14,13 +14,6 @@ public class GuideUI : MonoBehaviour {
 	
 	List<GameObject> CurrentGuidedObjects = new List<GameObject>();
 
-	void Awake () {
-		// The overlay starts hidden; GuideUIObject shows it.
-		guideBlackBG.SetActive(false);
-		guideObject.SetActive(false);
-		guideArrow.transform.parent.gameObject.SetActive(false);
-	}
-
 	/// <summary>
 	/// Raising depth by GuideDepthOffset draws the guided widgets above the black background;
 	/// hiding subtracts the same amount. The list keeps each object from being shifted twice.

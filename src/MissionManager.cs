@@ -80,7 +80,6 @@ public class MissionManager
     /// </summary>
     public Mission GetCurrentMission()
     {
-        InitIfNeed();
         if (AllMissionCompleted())
         {
             return null;

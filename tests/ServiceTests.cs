@@ -48,7 +48,7 @@ public class ServiceTests
 			Assert.Contains("Thank you for your purchase!", g.Screen);
 			Assert.Contains("ShopGems: 203", g.Screen);
 			g.Do("wait 1");
-			RankServer.Purchase bought = Assert.Single(g.Server.Purchases);
+			BuyInfo bought = Assert.Single(g.Server.Purchases);
 			Assert.Equal((short)ShopItemType.Gem, bought.Item);
 			Assert.Equal((short)BuyPlatform.Android, bought.Platform);
 			g.Load();

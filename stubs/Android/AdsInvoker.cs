@@ -6,8 +6,6 @@ public class AdsInvoker
 {
     // What every invoker did, in order, for tests: "init <key>", "request", "show", "show (no ad loaded)".
     public static readonly List<string> Events = new List<string>();
-    public static int RequestCount;
-    public static int ShowCount;
 
     string appKey;
     bool loaded;
@@ -25,7 +23,6 @@ public class AdsInvoker
 
     public void Request()
     {
-        RequestCount++;
         loaded = appKey != null;
         Record("request");
     }
@@ -37,7 +34,6 @@ public class AdsInvoker
             Record("show (no ad loaded)");
             return;
         }
-        ShowCount++;
         loaded = false;
         Record("show");
     }

@@ -42,7 +42,7 @@ public class SinaWeiboInvoker
 
     public void GetUser()
     {
-        Send("OnGetUser", LoggedIn ? User(SocialAccounts.Player).ToString(Formatting.None) : Error(21332, "/2/users/show.json"));
+        Send("OnGetUser", LoggedIn ? SocialAccounts.Player.ToJson().ToString(Formatting.None) : Error(21332, "/2/users/show.json"));
     }
 
     public void GetUserFriendList()
@@ -52,9 +52,7 @@ public class SinaWeiboInvoker
             Send("OnGetFriends", Error(21332, "/2/friendships/friends/bilateral.json"));
             return;
         }
-        JArray users = new JArray();
-        foreach (SocialAccount f in SocialAccounts.Friends)
-            users.Add(User(f));
+        JArray users = SocialAccounts.FriendsJson();
         Send("OnGetFriends", new JObject { ["users"] = users, ["total_number"] = users.Count }.ToString(Formatting.None));
     }
 
@@ -67,7 +65,7 @@ public class SinaWeiboInvoker
         }
         Shares.Add(text);
         Debug.Log("Weibo stand-in: shared \"" + text + "\"");
-        JObject status = new JObject { ["id"] = Shares.Count, ["text"] = text, ["user"] = User(SocialAccounts.Player) };
+        JObject status = new JObject { ["id"] = Shares.Count, ["text"] = text, ["user"] = SocialAccounts.Player.ToJson() };
         Send("OnShare", status.ToString(Formatting.None));
     }
 
@@ -95,11 +93,6 @@ public class SinaWeiboInvoker
     public void LogOut()
     {
         PlayerPrefs.DeleteKey(SessionKey);
-    }
-
-    static JObject User(SocialAccount a)
-    {
-        return new JObject { ["id"] = a.Id, ["name"] = a.Name };
     }
 
     // Weibo's error reply shape.

@@ -33,14 +33,12 @@ public static class FB
     public static readonly List<string> Posts = new List<string>();
     public static readonly List<string> Requests = new List<string>();
 
-    public static bool IsInitialized { get; private set; }
     public static bool IsLoggedIn { get { return PlayerPrefs.GetInt(SessionKey, 0) == 1; } }
     public static string UserId { get { return IsLoggedIn ? SocialAccounts.Player.Id.ToString() : ""; } }
     public static string AccessToken { get { return IsLoggedIn ? "stand-in-token-" + UserId : ""; } }
 
     public static void Init(InitDelegate onInitComplete, HideUnityDelegate onHideUnity = null, string authResponse = null)
     {
-        IsInitialized = true;
         if (onInitComplete != null)
             EngineHost.Post(() => onInitComplete());
     }
@@ -67,14 +65,11 @@ public static class FB
         string path = query.Split('?')[0].Trim('/');
         if (path == "me" && method == Facebook.HttpMethod.GET)
         {
-            Answer(callback, User(SocialAccounts.Player).ToString(Newtonsoft.Json.Formatting.None), null);
+            Answer(callback, SocialAccounts.Player.ToJson().ToString(Newtonsoft.Json.Formatting.None), null);
         }
         else if (path == "me/friends" && method == Facebook.HttpMethod.GET)
         {
-            JArray data = new JArray();
-            foreach (SocialAccount f in SocialAccounts.Friends)
-                data.Add(User(f));
-            Answer(callback, new JObject { ["data"] = data }.ToString(Newtonsoft.Json.Formatting.None), null);
+            Answer(callback, new JObject { ["data"] = SocialAccounts.FriendsJson() }.ToString(Newtonsoft.Json.Formatting.None), null);
         }
         else if (path == "me/feed" && method == Facebook.HttpMethod.POST)
         {
@@ -119,11 +114,6 @@ public static class FB
         Requests.Add(string.Join(",", to ?? new string[0]) + ":" + message);
         Debug.Log("Facebook stand-in: request to " + string.Join(",", to ?? new string[0]) + " \"" + message + "\"");
         Answer(callback, new JObject { ["request"] = Requests.Count.ToString(), ["to"] = sentTo }.ToString(Newtonsoft.Json.Formatting.None), null);
-    }
-
-    static JObject User(SocialAccount a)
-    {
-        return new JObject { ["id"] = a.Id, ["name"] = a.Name };
     }
 
     // The SDK answers asynchronously: the callback runs at the next frame.

@@ -8,6 +8,12 @@ public class SocialAccount
 {
     public long Id;
     public string Name;
+
+    // The user object both providers answer with.
+    public JObject ToJson()
+    {
+        return new JObject { ["id"] = Id, ["name"] = Name };
+    }
 }
 
 public static class SocialAccounts
@@ -23,6 +29,14 @@ public static class SocialAccounts
     public static bool IsFriend(long id)
     {
         return Friends.Exists(f => f.Id == id);
+    }
+
+    public static JArray FriendsJson()
+    {
+        JArray users = new JArray();
+        foreach (SocialAccount f in Friends)
+            users.Add(f.ToJson());
+        return users;
     }
 
     static void Load()

@@ -3,10 +3,4 @@ using UnityEngine;
 
 public class UIButton : MonoBehaviour
 {
-    // NGUI switches the button's collider; here the component's own enabled flag stands for it.
-    public bool isEnabled
-    {
-        get { return enabled; }
-        set { enabled = value; }
-    }
 }

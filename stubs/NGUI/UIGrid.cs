@@ -10,16 +10,7 @@ public class UIGrid : MonoBehaviour
         Vertical,
     }
 
-    public enum Sorting
-    {
-        None,
-        Alphabetic,
-        Horizontal,
-        Vertical,
-    }
-
     public Arrangement arrangement = Arrangement.Horizontal;
-    public Sorting sorting = Sorting.None;
     public int maxPerLine = 0;
     public float cellWidth = 200f;
     public float cellHeight = 200f;
@@ -61,10 +52,6 @@ public class UIGrid : MonoBehaviour
             Transform t = myTrans.GetChild(i);
             if (!hideInactive || (t != null && t.gameObject.activeSelf)) list.Add(t);
         }
-
-        if (sorting == Sorting.Alphabetic) list.Sort((a, b) => string.Compare(a.name, b.name));
-        else if (sorting == Sorting.Horizontal) list.Sort((a, b) => a.localPosition.x.CompareTo(b.localPosition.x));
-        else if (sorting == Sorting.Vertical) list.Sort((a, b) => b.localPosition.y.CompareTo(a.localPosition.y));
         return list;
     }
 

@@ -3,50 +3,15 @@ using UnityEngine;
 
 public abstract class UITweener : MonoBehaviour
 {
-    // As in NGUI, tweens run on real time by default, so they go on while the game is paused.
-    public bool ignoreTimeScale = true;
-    public float delay = 0f;
     public float duration = 1f;
 
-    private bool mStarted;
-    private float mStartTime;
-    private float mDuration;
-    private float mAmountPerDelta = 1000f;
     private float mFactor;
 
-    public float amountPerDelta
-    {
-        get
-        {
-            if (mDuration != duration)
-            {
-                mDuration = duration;
-                mAmountPerDelta = Mathf.Abs((duration > 0f) ? 1f / duration : 1000f) * Mathf.Sign(mAmountPerDelta);
-            }
-            return mAmountPerDelta;
-        }
-    }
-
-    public float tweenFactor
-    {
-        get { return mFactor; }
-        set { mFactor = Mathf.Clamp01(value); }
-    }
-
+    // As in NGUI, tweens run on real time, so they go on while the game is paused.
     void Update()
     {
-        float delta = ignoreTimeScale ? Time.unscaledDeltaTime : Time.deltaTime;
-        float time = ignoreTimeScale ? Time.realtimeSinceStartup : Time.time;
-
-        if (!mStarted)
-        {
-            mStarted = true;
-            mStartTime = time + delay;
-        }
-        if (time < mStartTime) return;
-
-        mFactor += amountPerDelta * delta;
-        if (duration == 0f || mFactor > 1f || mFactor < 0f)
+        mFactor += ((duration > 0f) ? 1f / duration : 1000f) * Time.unscaledDeltaTime;
+        if (duration == 0f || mFactor > 1f)
         {
             mFactor = Mathf.Clamp01(mFactor);
             Sample(mFactor, true);
@@ -70,10 +35,8 @@ public abstract class UITweener : MonoBehaviour
     {
         T comp = go.GetComponent<T>();
         if (comp == null) comp = go.AddComponent<T>();
-        comp.mStarted = false;
         comp.duration = duration;
         comp.mFactor = 0f;
-        comp.mAmountPerDelta = Mathf.Abs(comp.amountPerDelta);
         comp.enabled = true;
         return comp;
     }

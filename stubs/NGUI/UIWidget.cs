@@ -8,12 +8,6 @@ public class UIWidget : MonoBehaviour
     public int width = 100;
     public int height = 100;
 
-    public float alpha
-    {
-        get { return color.a; }
-        set { Color c = color; c.a = value; color = c; }
-    }
-
     // As NGUI's base widget: whole-pixel position and unit scale (no atlas here to size a sprite).
     public virtual void MakePixelPerfect()
     {

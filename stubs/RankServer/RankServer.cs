@@ -10,29 +10,8 @@ using Newtonsoft.Json;
 
 public class RankServer : IDisposable
 {
-    // Mirrors of the game's JSON (GameDataServer.cs, CEODataFile.cs): same field names.
-    class RankRequest
-    {
-        public long id = -1;
-        public int score;
-        public short platform;
-        public List<long> friendIDs = new List<long>();
-    }
-
-    class RankAnswer
-    {
-        public int GiftFromFriends;
-        public List<int> WorldRankScore = new List<int>();
-        public List<int> WorldRank = new List<int>();
-        public List<int> FriendRankScore = new List<int>();
-        public List<long> FriendID = new List<long>();
-    }
-
-    public class Purchase
-    {
-        public short Platform;
-        public short Item;
-    }
+    // /stonerank and /stonebuy read and write the game's own RankRequestData, RankData (GameDataServer.cs)
+    // and BuyInfo (CEODataFile.cs).
 
     const string AddressFile = "serveraddress.txt";
     const int WorldRankSize = 10;
@@ -45,7 +24,7 @@ public class RankServer : IDisposable
     // Players are told apart by (platform, id): 0 guest (id from /getid), 1 Weibo, 2 Facebook.
     readonly Dictionary<(short, long), int> bestScores = new Dictionary<(short, long), int>();
     readonly Dictionary<(short, long), int> pendingGifts = new Dictionary<(short, long), int>();
-    readonly List<Purchase> purchases = new List<Purchase>();
+    readonly List<BuyInfo> purchases = new List<BuyInfo>();
 
     public RankServer(int port = 0)
     {
@@ -57,12 +36,7 @@ public class RankServer : IDisposable
     // What GameDataServer.ServerFileURL points at; its body is the base the game appends "/stonerank?..." to.
     public string AddressFileUrl { get { return BaseUrl + AddressFile; } }
 
-    public IReadOnlyList<Purchase> Purchases { get { lock (gate) return purchases.ToList(); } }
-
-    public int BestScore(short platform, long id)
-    {
-        lock (gate) return bestScores.TryGetValue((platform, id), out int s) ? s : -1;
-    }
+    public IReadOnlyList<BuyInfo> Purchases { get { lock (gate) return purchases.ToList(); } }
 
     public void Start()
     {
@@ -163,11 +137,11 @@ public class RankServer : IDisposable
             case "getid":
                 return (nextGameId++).ToString();
             case "stonerank":
-                return StringSecret.Encrypt(JsonConvert.SerializeObject(Rank(JsonConvert.DeserializeObject<RankRequest>(StringSecret.Decrypt(query)))));
+                return StringSecret.Encrypt(JsonConvert.SerializeObject(Rank(JsonConvert.DeserializeObject<RankRequestData>(StringSecret.Decrypt(query)))));
             case "stonegift":
                 return Gift(StringSecret.Decrypt(query)).ToString();
             case "stonebuy":
-                purchases.Add(JsonConvert.DeserializeObject<Purchase>(StringSecret.Decrypt(query)));
+                purchases.Add(JsonConvert.DeserializeObject<BuyInfo>(StringSecret.Decrypt(query)));
                 return "OK";
             default:
                 status = 404;
@@ -175,13 +149,13 @@ public class RankServer : IDisposable
         }
     }
 
-    RankAnswer Rank(RankRequest r)
+    RankData Rank(RankRequestData r)
     {
         var me = (r.platform, r.id);
         if (!bestScores.TryGetValue(me, out int best) || r.score > best)
             bestScores[me] = r.score;
 
-        RankAnswer a = new RankAnswer();
+        RankData a = new RankData();
         if (pendingGifts.TryGetValue(me, out int gifts))
         {
             a.GiftFromFriends = gifts;

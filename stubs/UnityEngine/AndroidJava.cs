@@ -45,15 +45,13 @@ namespace UnityEngine
             JavaType = javaType;
         }
 
-        static Type Lookup(string className)
+        internal static Type Lookup(string className)
         {
             Type t;
             if (!JavaClasses.TryGetValue(className, out t))
                 throw new AndroidJavaException("java.lang.ClassNotFoundException: " + className);
             return t;
         }
-
-        internal static Type LookupClass(string className) { return Lookup(className); }
 
         public void Call(string methodName, params object[] args) { Invoke(Instance, methodName, args); }
         public T Call<T>(string methodName, params object[] args) { return Convert<T>(Invoke(Instance, methodName, args)); }
@@ -129,6 +127,6 @@ namespace UnityEngine
 
     public class AndroidJavaClass : AndroidJavaObject
     {
-        public AndroidJavaClass(string className) : base(LookupClass(className)) { }
+        public AndroidJavaClass(string className) : base(Lookup(className)) { }
     }
 }

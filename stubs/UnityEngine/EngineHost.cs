@@ -187,7 +187,7 @@ namespace UnityEngine
 
         static readonly Dictionary<(Type, string), MethodInfo[]> methodCache = new Dictionary<(Type, string), MethodInfo[]>();
 
-        static MethodInfo[] FindMethods(Type type, string name)
+        internal static MethodInfo[] FindMethods(Type type, string name)
         {
             if (methodCache.TryGetValue((type, name), out MethodInfo[] found)) return found;
             var list = new List<MethodInfo>();
@@ -234,12 +234,12 @@ namespace UnityEngine
         }
 
         // Calls a method by name (private too); returns what it returned, or null when there is none.
-        internal static object CallMethod(MonoBehaviour mb, string name, object arg, bool logMissing)
+        internal static object CallMethod(MonoBehaviour mb, string name, object arg)
         {
             MethodInfo m = PickMethod(mb.GetType(), name, arg, out bool passArg);
             if (m == null)
             {
-                if (logMissing) Debug.LogError("Method " + name + " not found on " + mb.GetType().Name);
+                Debug.LogError("Method " + name + " not found on " + mb.GetType().Name);
                 return null;
             }
             return Invoke(mb, m, passArg ? arg : null);
@@ -356,7 +356,7 @@ namespace UnityEngine
                 {
                     if (e.target.destroyed) { e.cancelled = true; break; }
                     if (e.rate > 0) e.time += e.rate; else e.cancelled = true;
-                    CallMethod(e.target, e.name, null, true);
+                    CallMethod(e.target, e.name, null);
                 }
             }
             invokes.RemoveAll(e => e.cancelled);

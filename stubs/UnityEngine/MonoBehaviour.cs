@@ -14,7 +14,7 @@ namespace UnityEngine
         public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
         public Coroutine StartCoroutine(string methodName, object value)
         {
-            var routine = EngineHost.CallMethod(this, methodName, value, true) as IEnumerator;
+            var routine = EngineHost.CallMethod(this, methodName, value) as IEnumerator;
             if (routine == null)
             {
                 Debug.LogError("Coroutine '" + methodName + "' couldn't be started on " + GetType().Name);

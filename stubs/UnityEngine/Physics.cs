@@ -1,7 +1,6 @@
 // Stand-in for Unity's Physics (engine not available here): gravity, raycasts and a plain fixed-step simulation.
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using System.Runtime.CompilerServices;
 
 namespace UnityEngine
@@ -190,10 +189,7 @@ namespace UnityEngine
 				s.center = pos + rot * Vector3.Scale(sc, box.center);
 				Vector3 h = Vector3.Scale(sc, box.size) * 0.5f;
 				s.half = new Vector3(MathF.Abs(h.x), MathF.Abs(h.y), MathF.Abs(h.z));
-				Vector3 e = new Vector3(
-					MathF.Abs(s.ax.x) * s.half.x + MathF.Abs(s.ay.x) * s.half.y + MathF.Abs(s.az.x) * s.half.z,
-					MathF.Abs(s.ax.y) * s.half.x + MathF.Abs(s.ay.y) * s.half.y + MathF.Abs(s.az.y) * s.half.z,
-					MathF.Abs(s.ax.z) * s.half.x + MathF.Abs(s.ay.z) * s.half.y + MathF.Abs(s.az.z) * s.half.z);
+				Vector3 e = new Vector3(Project(s, Vector3.right), Project(s, Vector3.up), Project(s, Vector3.forward));
 				s.min = s.center - e;
 				s.max = s.center + e;
 				return true;
@@ -786,16 +782,7 @@ namespace UnityEngine
 				{
 					tm = 0;
 					for (int i = 0; i < s_MessageNames.Length; i++)
-					{
-						for (Type k = t; k != null && k != typeof(MonoBehaviour); k = k.BaseType)
-						{
-							if (k.GetMethod(s_MessageNames[i], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly) != null)
-							{
-								tm |= 1 << i;
-								break;
-							}
-						}
-					}
+						if (EngineHost.FindMethods(t, s_MessageNames[i]).Length > 0) tm |= 1 << i;
 					s_TypeMasks[t] = tm;
 				}
 				mask |= tm;
