@@ -7,7 +7,7 @@ using UnityEngine;
 public static partial class SceneBuilder
 {
     // Prop.propType in Resources/PropConfig.json: which script a prop prefab carries.
-    public const int KindStatic = 0, KindMine = 1, KindThorn = 2, KindTank = 3, KindAnimate = 4,
+    public const int KindMine = 1, KindThorn = 2, KindTank = 3, KindAnimate = 4,
         KindMove = 5, KindRush = 6, KindGold = 7, KindGem = 8;
 
     public const int EffectCount = 13;      // PrefabManager.CreateEffect uses 0..12

@@ -8,12 +8,7 @@ namespace UnityEngine
 {
     public delegate void AndroidJavaRunnable();
 
-    public class AndroidJavaException : Exception
-    {
-        public AndroidJavaException(string message) : base(message) { }
-    }
-
-    public class AndroidJavaObject : IDisposable
+    public class AndroidJavaObject
     {
         // Java class name -> the type that answers for it.
         static readonly Dictionary<string, Type> JavaClasses = new Dictionary<string, Type>
@@ -26,12 +21,6 @@ namespace UnityEngine
 
         internal readonly Type JavaType;
         internal readonly object Instance;
-
-        public AndroidJavaObject(string className, params object[] args)
-        {
-            JavaType = Lookup(className);
-            Instance = Activator.CreateInstance(JavaType, Unwrap(args, null));
-        }
 
         // Wraps an object the stand-ins hand back to the game.
         public AndroidJavaObject(object instance)
@@ -49,18 +38,14 @@ namespace UnityEngine
         {
             Type t;
             if (!JavaClasses.TryGetValue(className, out t))
-                throw new AndroidJavaException("java.lang.ClassNotFoundException: " + className);
+                throw new Exception("java.lang.ClassNotFoundException: " + className);
             return t;
         }
 
         public void Call(string methodName, params object[] args) { Invoke(Instance, methodName, args); }
         public T Call<T>(string methodName, params object[] args) { return Convert<T>(Invoke(Instance, methodName, args)); }
-        public void CallStatic(string methodName, params object[] args) { Invoke(null, methodName, args); }
         public T CallStatic<T>(string methodName, params object[] args) { return Convert<T>(Invoke(null, methodName, args)); }
-        public T Get<T>(string fieldName) { return Convert<T>(Read(Instance, fieldName)); }
         public T GetStatic<T>(string fieldName) { return Convert<T>(Read(null, fieldName)); }
-
-        public void Dispose() { }
 
         object Invoke(object target, string name, object[] args)
         {
@@ -75,7 +60,7 @@ namespace UnityEngine
                 if (actual != null)
                     return m.Invoke(target, actual);
             }
-            throw new AndroidJavaException("java.lang.NoSuchMethodError: " + JavaType.Name + "." + name + " with " + args.Length + " argument(s)");
+            throw new Exception("java.lang.NoSuchMethodError: " + JavaType.Name + "." + name + " with " + args.Length + " argument(s)");
         }
 
         object Read(object target, string name)
@@ -87,7 +72,7 @@ namespace UnityEngine
             PropertyInfo p = JavaType.GetProperty(name, flags);
             if (p != null)
                 return p.GetValue(target);
-            throw new AndroidJavaException("java.lang.NoSuchFieldError: " + JavaType.Name + "." + name);
+            throw new Exception("java.lang.NoSuchFieldError: " + JavaType.Name + "." + name);
         }
 
         // Fits the arguments to the parameters (a wrapped object is passed as itself or as what it wraps); null when they do not fit.
@@ -97,11 +82,6 @@ namespace UnityEngine
             for (int i = 0; i < args.Length; i++)
             {
                 object a = args[i];
-                if (ps == null)
-                {
-                    result[i] = a is AndroidJavaObject wa && !(a is AndroidJavaClass) ? wa.Instance : a;
-                    continue;
-                }
                 Type pt = ps[i].ParameterType;
                 if (a == null || pt.IsInstanceOfType(a))
                     result[i] = a;

@@ -8,14 +8,12 @@ namespace UnityEngine
         public float currentNormalizedTime { get; private set; }
 
         public void Play(string stateName) { Play(stateName, -1, float.NegativeInfinity); }
-        public void Play(string stateName, int layer) { Play(stateName, layer, float.NegativeInfinity); }
         public void Play(string stateName, int layer, float normalizedTime)
         {
             currentState = stateName;
             if (!float.IsNegativeInfinity(normalizedTime)) currentNormalizedTime = normalizedTime;
         }
         public void CrossFade(string stateName, float transitionDuration) { Play(stateName); }
-        public void CrossFade(string stateName, float transitionDuration, int layer) { Play(stateName, layer); }
         public void CrossFade(string stateName, float transitionDuration, int layer, float normalizedTime) { Play(stateName, layer, normalizedTime); }
     }
 

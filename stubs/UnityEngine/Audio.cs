@@ -1,9 +1,8 @@
 // Stand-in for Unity's AudioClip, AudioSource and AudioListener (engine not available here): silent playback on the simulated clock.
-using System;
 
 namespace UnityEngine
 {
-    public enum AudioRolloffMode { Logarithmic = 0, Linear = 1, Custom = 2 }
+    public enum AudioRolloffMode { Linear = 1 }
 
     public sealed class AudioClip : Object
     {
@@ -16,21 +15,15 @@ namespace UnityEngine
         {
             return new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency };
         }
-        public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool _3D, bool stream)
-        {
-            return Create(name, lengthSamples, channels, frequency, stream);
-        }
     }
 
     public sealed class AudioSource : Behaviour
     {
-        double startedAt, pausedElapsed, oneShotEnd;
+        double startedAt, pausedElapsed;
         bool playing, paused;
 
         public AudioClip clip { get; set; }
         public bool loop { get; set; }
-        public bool mute { get; set; }
-        public float volume { get; set; } = 1f;
         public AudioRolloffMode rolloffMode { get; set; }
 
         double Elapsed { get { return paused ? pausedElapsed : Time.realtime - startedAt; } }
@@ -38,15 +31,7 @@ namespace UnityEngine
 
         public bool isPlaying
         {
-            get { return (playing && !paused && (loop || Elapsed < ClipLength)) || Time.realtime < oneShotEnd; }
-        }
-        public float time
-        {
-            get
-            {
-                if (!playing || ClipLength <= 0) return 0f;
-                return loop ? (float)(Elapsed % ClipLength) : (float)Math.Min(Elapsed, ClipLength);
-            }
+            get { return playing && !paused && (loop || Elapsed < ClipLength); }
         }
 
         // Play on a paused source resumes it, as in Unity.
@@ -56,7 +41,7 @@ namespace UnityEngine
             if (playing && paused) UnPause();
             else { playing = true; paused = false; startedAt = Time.realtime; }
         }
-        public void Stop() { playing = false; paused = false; oneShotEnd = 0; }
+        public void Stop() { playing = false; paused = false; }
         public void Pause()
         {
             if (!playing || paused) return;
@@ -68,11 +53,6 @@ namespace UnityEngine
             if (!paused) return;
             startedAt = Time.realtime - pausedElapsed;
             paused = false;
-        }
-        public void PlayOneShot(AudioClip clip) { PlayOneShot(clip, 1f); }
-        public void PlayOneShot(AudioClip clip, float volumeScale)
-        {
-            if (clip != null) oneShotEnd = Math.Max(oneShotEnd, Time.realtime + clip.length);
         }
     }
 

@@ -271,7 +271,7 @@ namespace UnityEngine
                 Debug.LogWarning("Coroutine couldn't be started because the game object '" + mb.name + "' is inactive!");
                 return null;
             }
-            var co = new Coroutine { owner = mb, root = routine, methodName = name };
+            var co = new Coroutine { owner = mb, methodName = name };
             co.stack.Push(routine);
             coroutines.Add(co);
             Advance(co);
@@ -297,7 +297,7 @@ namespace UnityEngine
                 if (co.done) return;
                 if (!moved) { co.stack.Pop(); continue; }
                 object y = top.Current;
-                if (y is IEnumerator nested && !(y is CustomYieldInstruction)) { co.stack.Push(nested); continue; }
+                if (y is IEnumerator nested) { co.stack.Push(nested); continue; }
                 co.waitFor = y;
                 co.waitFrame = Time.frameCount;
                 if (y is WaitForSeconds ws) co.waitUntil = Time.time + ws.seconds;
@@ -309,12 +309,9 @@ namespace UnityEngine
         static bool Ready(Coroutine co, int phase)
         {
             object w = co.waitFor;
-            if (w is WaitForFixedUpdate) return phase == 1;
-            if (w is WaitForEndOfFrame) return phase == 2;
             if (phase != 0 || Time.frameCount <= co.waitFrame) return false;
             if (w is WaitForSeconds) return Time.time >= co.waitUntil;
             if (w is Coroutine other) return other.done;
-            if (w is CustomYieldInstruction cy) return !cy.keepWaiting;
             PropertyInfo isDone = w?.GetType().GetProperty("isDone", typeof(bool));
             return isDone == null || (bool)isDone.GetValue(w);   // e.g. WWW: until done
         }
@@ -341,11 +338,6 @@ namespace UnityEngine
         {
             foreach (InvokeEntry e in invokes)
                 if (e.target == (object)mb && (name == null || e.name == name)) e.cancelled = true;
-        }
-
-        internal static bool IsInvoking(MonoBehaviour mb, string name)
-        {
-            return invokes.Any(e => !e.cancelled && e.target == (object)mb && (name == null || e.name == name));
         }
 
         static void RunInvokes()
@@ -438,7 +430,7 @@ namespace UnityEngine
 
         static GameObject CopyObject(GameObject src, Transform parent, Dictionary<object, object> map, List<KeyValuePair<Component, Component>> pairs)
         {
-            var dst = new GameObject(src.name) { layer = src.layer, hideFlags = src.hideFlags };
+            var dst = new GameObject(src.name) { layer = src.layer };
             dst.activeSelfValue = src.activeSelfValue;
             map[src] = dst;
             map[src.transform] = dst.transform;

@@ -7,16 +7,12 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
-        UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276, Home = 278, Menu = 319,
-        Mouse0 = 323, Mouse1 = 324
+        Escape = 27
     }
 
     public struct Touch
     {
-        public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 deltaPosition { get; set; }
         public TouchPhase phase { get; set; }
     }
 
@@ -31,7 +27,6 @@ namespace UnityEngine
 
         public static Vector3 acceleration { get { return accelerationValue; } }
         public static int touchCount { get { return touchActive ? 1 : 0; } }
-        public static Touch[] touches { get { return touchActive ? new[] { current } : new Touch[0]; } }
         public static Touch GetTouch(int index)
         {
             if (!touchActive || index != 0) throw new System.ArgumentException("Index out of bounds.");
@@ -39,7 +34,6 @@ namespace UnityEngine
         }
 
         public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }
-        public static bool GetKey(KeyCode key) { return keysDown.Contains(key); }
 
 
         internal static void HostTouch(Vector2 p) { down = true; pos = p; releaseRequested = false; }
@@ -56,11 +50,7 @@ namespace UnityEngine
             if (!wasDown) phase = TouchPhase.Began;
             else if (releaseRequested) { phase = TouchPhase.Ended; down = false; releaseRequested = false; }
             else phase = pos == prevPos ? TouchPhase.Stationary : TouchPhase.Moved;
-            current = new Touch
-            {
-                fingerId = 0, position = pos, phase = phase,
-                deltaPosition = phase == TouchPhase.Began ? Vector2.zero : pos - prevPos
-            };
+            current = new Touch { position = pos, phase = phase };
         }
 
         internal static void EndFrame()

@@ -9,7 +9,6 @@ namespace UnityEngine
 	{
 		public const int IgnoreRaycastLayer = 1 << 2;
 		public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
-		public const int AllLayers = ~0;
 
 		const float ContactOffset = 0.01f;   // contacts are kept while the shapes are this close
 		const float Friction = 0.6f;         // Unity's default material friction
@@ -27,12 +26,6 @@ namespace UnityEngine
 		}
 
 		#region Raycast
-
-		public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
-		{
-			RaycastHit hit;
-			return Raycast(origin, direction, out hit, maxDistance, layerMask);
-		}
 
 		public static bool Raycast(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
 		{
@@ -80,7 +73,6 @@ namespace UnityEngine
 			if (!found) return false;
 			hitInfo.point = origin + dir * best;
 			hitInfo.normal = bestNormal;
-			hitInfo.distance = best;
 			hitInfo.collider = bestCollider;
 			return true;
 		}
@@ -150,7 +142,6 @@ namespace UnityEngine
 		internal sealed class Body
 		{
 			public Rigidbody rb;
-			public GameObject go;
 			public bool dynamic;
 			public float invMass, invInertia;
 			public Vector3 com, v, w, moved;
@@ -250,7 +241,6 @@ namespace UnityEngine
 		static readonly List<Body> s_Bodies = new List<Body>();
 		static readonly List<Body> s_BodyPool = new List<Body>();
 		static readonly Dictionary<GameObject, Body> s_BodyByObject = new Dictionary<GameObject, Body>(RefComparer<GameObject>.Instance);
-		static readonly List<Collider> s_TempColliders = new List<Collider>();
 		static readonly List<Candidate> s_Candidates = new List<Candidate>();
 		static float[] s_SortKeys = new float[0];
 		static Shape[] s_SortItems = new Shape[0];
@@ -304,7 +294,6 @@ namespace UnityEngine
 					if (bodyCount == s_BodyPool.Count) s_BodyPool.Add(new Body());
 					Body b = s_BodyPool[bodyCount++];
 					b.rb = rb;
-					b.go = go;
 					b.shapes.Clear();
 					b.dynamic = !rb.isKinematic;
 					b.moved = Vector3.zero;
@@ -453,8 +442,6 @@ namespace UnityEngine
 						Contact c = NewContact(a, b, false);
 						c.normal = normal;
 						c.point = point;
-						c.separation = -depth;
-						c.relVel = VelocityAt(b.body, point) - VelocityAt(a.body, point);
 						s_NewPairs[key] = c;
 						s_Order.Add(c);
 					}
@@ -682,8 +669,7 @@ namespace UnityEngine
 			public Collider ca, cb;
 			public Rigidbody ra, rb;
 			public bool trigger;
-			public Vector3 normal, point, relVel;
-			public float separation;
+			public Vector3 normal, point;
 		}
 
 		const int EnterBit = 1, StayBit = 2, ExitBit = 4, TEnterBit = 8, TStayBit = 16, TExitBit = 32;
@@ -732,10 +718,10 @@ namespace UnityEngine
 		{
 			Collider ca = c.ca, cb = c.cb;
 			Rigidbody ra = c.ra, rb = c.rb;
-			ContactPoint[] forA = withContacts ? new[] { new ContactPoint(c.point, c.normal, ca, cb, c.separation) } : new ContactPoint[0];
-			ContactPoint[] forB = withContacts ? new[] { new ContactPoint(c.point, -c.normal, cb, ca, c.separation) } : new ContactPoint[0];
-			Deliver(ca, ra, bit, new Collision(cb, rb, forA, c.relVel));
-			Deliver(cb, rb, bit, new Collision(ca, ra, forB, -c.relVel));
+			ContactPoint[] forA = withContacts ? new[] { new ContactPoint(c.point, c.normal) } : new ContactPoint[0];
+			ContactPoint[] forB = withContacts ? new[] { new ContactPoint(c.point, -c.normal) } : new ContactPoint[0];
+			Deliver(ca, ra, bit, new Collision(cb, rb, forA));
+			Deliver(cb, rb, bit, new Collision(ca, ra, forB));
 		}
 
 		static void SendTrigger(Contact c, int bit)

@@ -7,7 +7,6 @@ namespace UnityEngine
 	{
 		Force = 0,
 		Impulse = 1,
-		VelocityChange = 2,
 		Acceleration = 5
 	}
 
@@ -20,10 +19,7 @@ namespace UnityEngine
 		FreezePositionZ = 8,
 		FreezeRotationX = 16,
 		FreezeRotationY = 32,
-		FreezeRotationZ = 64,
-		FreezePosition = 14,
-		FreezeRotation = 112,
-		FreezeAll = 126
+		FreezeRotationZ = 64
 	}
 
 	// A body moved by Physics.Simulate. Forces added between two fixed steps are applied at the next one.
@@ -77,12 +73,6 @@ namespace UnityEngine
 			}
 		}
 
-		public Vector3 position
-		{
-			get { return transform.position; }
-			set { transform.position = value; }
-		}
-
 		public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
 		{
 			if (m_IsKinematic) return;
@@ -94,16 +84,6 @@ namespace UnityEngine
 				case ForceMode.Impulse: m_Impulse += force; break;
 				default: m_VelChange += force; break;
 			}
-		}
-
-		public void AddForce(float x, float y, float z, ForceMode mode = ForceMode.Force)
-		{
-			AddForce(new Vector3(x, y, z), mode);
-		}
-
-		public void AddRelativeForce(Vector3 force, ForceMode mode = ForceMode.Force)
-		{
-			AddForce(transform.rotation * force, mode);
 		}
 
 		public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force)

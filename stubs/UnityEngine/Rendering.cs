@@ -1,4 +1,4 @@
-// Stand-in for Unity's Renderer, MeshRenderer, Material, Shader, Texture and Texture2D (engine not available here): state only, nothing drawn.
+// Stand-in for Unity's Renderer, MeshRenderer, Material, Texture and Texture2D (engine not available here): state only, nothing drawn.
 using System;
 using System.Collections.Generic;
 
@@ -19,7 +19,7 @@ namespace UnityEngine
             {
                 if (instance == null || !ReferenceEquals(shared, instance))
                 {
-                    instance = shared != null ? new Material(shared) : new Material((Shader)null);
+                    instance = shared != null ? new Material(shared) : new Material();
                     shared = instance;
                 }
                 return instance;
@@ -66,25 +66,19 @@ namespace UnityEngine
 
     public class MeshRenderer : Renderer { }
 
-    public class Shader : Object { }
-
     public class Material : Object
     {
         readonly Dictionary<string, object> props = new Dictionary<string, object>();
 
-        public Shader shader { get; set; }
         public int renderQueue { get; set; } = 2000;
 
-        public Material(Shader shader) { this.shader = shader; name = shader != null ? shader.name : "Default-Diffuse"; }
+        internal Material() { name = "Default-Diffuse"; }
         public Material(Material source)
         {
-            shader = source.shader;
             renderQueue = source.renderQueue;
             name = source.name + " (Instance)";
             foreach (var kv in source.props) props[kv.Key] = kv.Value;
         }
-
-        public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
 
         public bool HasProperty(string propertyName) { return props.ContainsKey(propertyName); }
         public void SetColor(string propertyName, Color value) { props[propertyName] = value; }

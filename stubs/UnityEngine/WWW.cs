@@ -8,7 +8,7 @@ using System.Text;
 
 namespace UnityEngine
 {
-    public class WWW : CustomYieldInstruction, IDisposable
+    public class WWW
     {
         static readonly HttpClient Client = new HttpClient(new SocketsHttpHandler { UseProxy = false, AllowAutoRedirect = true })
         {
@@ -22,8 +22,6 @@ namespace UnityEngine
 
         public WWW(string url, WWWForm form) : this(url, form.data, form.headers) { }
 
-        public WWW(string url, byte[] postData) : this(url, postData, null) { }
-
         public WWW(string url, byte[] postData, Dictionary<string, string> headers)
         {
             this.url = url;
@@ -34,10 +32,7 @@ namespace UnityEngine
         public string url { get; private set; }
         public bool isDone { get; private set; }
         public string error { get; private set; }
-        public byte[] bytes { get { return data; } }
         public string text { get { return Encoding.UTF8.GetString(data).TrimStart('\uFEFF'); } }
-        public float progress { get { return isDone ? 1f : 0f; } }
-        public override bool keepWaiting { get { return !isDone; } }
 
         // A placeholder of the image's size (PNG header), else 8x8 like Unity's "?" texture.
         public Texture2D texture
@@ -52,8 +47,6 @@ namespace UnityEngine
                 return tex;
             }
         }
-
-        public void Dispose() { }
 
         public static string EscapeURL(string s)
         {
@@ -119,11 +112,6 @@ namespace UnityEngine
             if (fields.Length > 0)
                 fields.Append('&');
             fields.Append(WWW.EscapeURL(fieldName)).Append('=').Append(WWW.EscapeURL(value ?? ""));
-        }
-
-        public void AddField(string fieldName, int i)
-        {
-            AddField(fieldName, i.ToString());
         }
 
         public byte[] data { get { return Encoding.UTF8.GetBytes(fields.ToString()); } }
