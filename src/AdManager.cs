@@ -28,9 +28,9 @@ public class AdManager : MonoBehaviour
             return;
         }
 
-        // There is no ad back end in the editor or when ads are disabled; ShowAD and RequestAD
-        // then do nothing.
-        if (!Application.isEditor)
+        // The ad back end is Android's; in the editor, on other platforms or when ads are disabled
+        // there is none, and ShowAD and RequestAD then do nothing.
+        if (Application.platform == RuntimePlatform.Android)
         {
             currentAdBase = new AdAndroid(AppKey);
         }

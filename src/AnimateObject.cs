@@ -42,9 +42,8 @@ public class AnimateObject : BaseObject
     }
     protected override void OnObjectShow()
     {
-        // Random.Range(0, 1) with ints always returns 0, so the ground snap starts at once and
-        // repeats every 0.3 s.
-        InvokeRepeating("fixedOnBolck", Random.Range(0, 1), 0.3f);
+        // The ground snap starts within a second and repeats every 0.3 s.
+        InvokeRepeating("fixedOnBolck", Random.Range(0f, 1f), 0.3f);
         base.OnObjectShow();
     }
     // Update is called once per frame
@@ -95,13 +94,13 @@ public class AnimateObject : BaseObject
                                 nextWalkTime = Random.Range(0.5f, 2);
                                 time = 0;
                                 currentWalkDir = Vector3.zero;
-                                // Integer Random.Range(-1, 1) yields only -1 or 0, so the loop
-                                // retries until at least one axis is -1; the direction ends up
-                                // among (-1,0), (0,-1) or the normalized (-1,-1).
+                                // Integer Random.Range(-1, 2) yields -1, 0 or 1, so the loop
+                                // retries until at least one axis is not 0; the direction ends up
+                                // among the eight neighbours, diagonals normalized.
                                 while (currentWalkDir.sqrMagnitude < 0.0001f)
                                 {
-                                    currentWalkDir.x = Random.Range(-1, 1);
-                                    currentWalkDir.z = Random.Range(-1, 1);
+                                    currentWalkDir.x = Random.Range(-1, 2);
+                                    currentWalkDir.z = Random.Range(-1, 2);
                                 }
                                 currentWalkDir.Normalize();
                                 // The model faces away from its walk direction, and x is mirrored

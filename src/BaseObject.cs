@@ -192,8 +192,8 @@ public class BaseObject : MonoBehaviour
                     objT.rigidbody.angularDrag = 0;
                     objT.rigidbody.drag = 0;
                     objT.rigidbody.AddForce(dir * GameManager.Instance.GetDestroyForce(), ForceMode.Impulse);
-                    Vector3 v = new Vector3(Random.Range(-1, 1), Random.Range(-1, 1), Random.Range(-1, 1));
-                    // Integer Random.Range(-1, 1) can give all zeros; the 0.01 offset keeps
+                    Vector3 v = new Vector3(Random.Range(-1, 2), Random.Range(-1, 2), Random.Range(-1, 2));
+                    // Integer Random.Range(-1, 2) can give all zeros; the 0.01 offset keeps
                     // Normalize from yielding a zero torque.
                     v.x += 0.01f;
                     v.Normalize();

@@ -40,8 +40,7 @@ public class BigGold : MonoBehaviour
         if (collision.gameObject.layer == 13)
         {
             GameManager.Instance.AddGold(NumberGold);
-            // Plays sound 72 directly, so SoundIndex has no effect here.
-            SoundManager.Instance.PlayShortSound(transform.position, 72);
+            SoundManager.Instance.PlayShortSound(transform.position, SoundIndex);
             GameManager.Instance.CurrentStone.PlayCollisionColorAnimation(Color.yellow, 0.3f);
             MissionManager.Instance.AddMissionNumber(MissionType.GetGold, NumberGold);
             Destroy(gameObject);

@@ -38,6 +38,7 @@ public class CommonUI : MonoBehaviour {
         ReturnToMainButton.gameObject.SetActive(false);
         ExitDlg.SetActive(false);
         InviteFriend.SetActive(false);
+        Shop.SetActive(false);
         ShopVisible = false;
         // Shop text comes from the JSON asset, and ShopType picks which entry of shopItems fills
         // the labels.

@@ -108,6 +108,7 @@ public class SafeGameData
         SafeVarManager.Instance.DestroySafeVar(MaxScore);
         SafeVarManager.Instance.DestroySafeVar(gold);
         SafeVarManager.Instance.DestroySafeVar(gems);
+        SafeVarManager.Instance.DestroySafeVar(FreeSpins);
     }
 
     public void CopyToGameData(GameData gameData)

@@ -79,6 +79,8 @@ public class DialogUI : MonoBehaviour {
     void NeverRate()
     {
         Rate.SetActive(false);
+        DataCenter.Instance.GetGameGuideData().HaveRate = true;
+        DataCenter.Instance.SaveGameGuideData();
     }
 
     void CloseRate()

@@ -201,6 +201,9 @@ public class GameEnd : MonoBehaviour {
         if (gameData.gems.Value >= unlockGems)
         {
             GameManager.Instance.AddGems(-unlockGems);
+            // Stops the delayed show of the next button still pending from MissionRoutine; the
+            // unlock routine shows it when it ends.
+            StopAllCoroutines();
             MissionNext.SetActive(false);
             yield return StartCoroutine(UnlockCurrentMissionRoutine());
         }

@@ -330,11 +330,10 @@ public class GameManager : MonoBehaviour
 
 	private void UpdateDifficultyFactor()
 	{
-		int num = (int)this.GetRunDistance();
+		long num = (int)this.GetRunDistance();
 		num *= num;
 		// Difficulty grows with distance squared and reaches 1 at about 7071 units, since 7071² ≈
-		// 5e7. The int square overflows past about 46340 units, but the clamp below only catches
-		// values above 1.
+		// 5e7; the square is taken in 64 bits, so the clamp below holds it at 1 beyond that.
 		this.CurrentDifficultyFactor = (float)num / 5.0E+07f;
 		if (this.CurrentDifficultyFactor > 1f)
 		{

@@ -152,6 +152,7 @@ public class Mine : BaseObject
         if (collision.gameObject.layer == 9) //Block
         {
             BlockContactNormal = collision.contacts[0].normal;
+            NotTouchBlock = false;
         }
         else if (collision.gameObject.layer == 0) //Prop
         {

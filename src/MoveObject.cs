@@ -18,7 +18,7 @@ public class MoveObject : BaseObject
     {
         base.OnObjectShow();
 
-        InvokeRepeating("fixedOnBolck", Random.Range(0, 1), 0.3f);
+        InvokeRepeating("fixedOnBolck", Random.Range(0f, 1f), 0.3f);
 
         currentWalkDir = Vector3.zero;
         needNewWalk = true;
@@ -52,8 +52,8 @@ public class MoveObject : BaseObject
             currentWalkDir = Vector3.zero;
             while (currentWalkDir.sqrMagnitude < 0.0001f)
             {
-                currentWalkDir.x = Random.Range(-1, 1);
-                currentWalkDir.z = Random.Range(-1, 1);
+                currentWalkDir.x = Random.Range(-1, 2);
+                currentWalkDir.z = Random.Range(-1, 2);
             }
             currentWalkDir.Normalize();
 

@@ -35,11 +35,15 @@ public class PropShow : MonoBehaviour
     {
         if (prop != null)
         {
+            // The material copies made for a locked prop's silhouette are not destroyed with it.
+            if (this.locked) foreach (Renderer r in prop.GetComponentsInChildren<Renderer>()) Destroy(r.material);
             Destroy(prop);
         }
 
         ShowBackground(MissionIndex, locked);
         this.locked = locked;
+        // The spin counts from now, not from when the last unlocked prop was shown.
+        time = Time.realtimeSinceStartup;
 
         if (propIndex >= PrefabManager.Instance.AllProps.Length)
         {
@@ -95,7 +99,7 @@ public class PropShow : MonoBehaviour
 
         if (locked)
         {
-            Animator anim = prop.GetComponent<Animator>();
+            Animator anim = prop.GetComponentInChildren<Animator>();
             if (anim != null)
             {
                 anim.enabled = false;

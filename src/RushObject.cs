@@ -29,7 +29,7 @@ public class RushObject : BaseObject {
 				{
 					isAttackting = true;
 					InvokeRepeating("updateNormalVectorToStone", 0f, 0.2f);
-					InvokeRepeating("fixedOnBolck", Random.Range(0, 1), 0.3f);
+					InvokeRepeating("fixedOnBolck", Random.Range(0f, 1f), 0.3f);
 					InvokeRepeating("UpdateRotation", 0, 0.2f);
 				}
 			} 

@@ -5,8 +5,8 @@ using UnityEngine;
 
 public class SafeInt : SafeVar
 {
-    int integerBig;
-    int integerLittle;
+    long integerBig;
+    long integerLittle;
 
     int R = 0;
     int r = 0;
@@ -27,12 +27,12 @@ public class SafeInt : SafeVar
         {
             R = UnityEngine.Random.Range(100, 100000);
             r = UnityEngine.Random.Range(2, 10);
-            integerBig = (value + R) * r;
-            integerLittle = (value - R) * r;
+            integerBig = ((long)value + R) * r;
+            integerLittle = ((long)value - R) * r;
         }
         get
         {
-            return integerBig / r - R;
+            return (int)(integerBig / r - R);
         }
     }
 }

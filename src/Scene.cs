@@ -96,7 +96,7 @@ public class Scene : MonoBehaviour {
         if (blockOn == null) { return; }
         // The start block is not in AllBlocks, so it is removed separately, once objectsFront + 2
         // blocks have been laid after it and the stone is well past it.
-        if (currentAddBlocks == objectsFront + 2 && _startBlock.gameObject.activeSelf)
+        if (currentAddBlocks >= objectsFront + 2 && _startBlock.gameObject.activeSelf)
         {
             DestroyBlock(_startBlock);
         }

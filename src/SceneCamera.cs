@@ -116,11 +116,13 @@ public class SceneCamera : MonoBehaviour
     {
         if (!enableCameraChange) { return; }
         updateCameraTime += Time.deltaTime;
-        // On the frame the time is exceeded, no final lerp is applied; the end pose is whatever
-        // the last partial step produced.
+        // On the frame the time is exceeded, the end pose and stone angle are set exactly.
         if (updateCameraTime > CameraChangeTime)
         {
             enableCameraChange = false;
+            transform.rotation = endRotation;
+            transform.position = endPosition;
+            GameManager.Instance.CurrentStone.transform.eulerAngles = new Vector3(0, stoneEndAngle, 0);
             if (isChangeToGame)
             {
                 OnCameraChangeToGame();
@@ -300,5 +302,6 @@ public class SceneCamera : MonoBehaviour
     public void StopShake()
     {
         enableShake = false;
+        transform.rotation = Quaternion.Euler(currentGameCameraRotationX, 0, 0);
     }
 }

@@ -24,9 +24,10 @@ public class ShadowProjector : MonoBehaviour
             RaycastHit hit;
 
             // The mask 1 << 9 hits only layer 9.
-            Physics.Raycast(new Ray(currentStonePosition, SunLight.Instance.transform.forward), out hit, float.PositiveInfinity, 1 << 9);
+            // With no ground along the ray, the shadow stays where it was.
+            bool hasHit = Physics.Raycast(new Ray(currentStonePosition, SunLight.Instance.transform.forward), out hit, float.PositiveInfinity, 1 << 9);
             shadowStone.transform.rotation = stone.transform.rotation;
-            shadowStone.transform.position = hit.point;
+            if (hasHit) shadowStone.transform.position = hit.point;
         }
     }
 

@@ -129,8 +129,9 @@ public class SkillItem : MonoBehaviour {
 		bool IsPercent = desc.Contains("%");
 		// Descriptions containing "%" store a fraction, so 0.15 displays as 15.
 		skillDetail.text = string.Format(desc,Utility.Float2Int(curUpgrade.Increase * (IsPercent?100:1)));
+		int unitIndex = desc.IndexOf('}')+1;
 		if(nextLevelUpgrade != null)
-			skillDetail.text += "\n"+string.Format(Localization.Localize("SkillNextDesc") +desc[desc.IndexOf('}')+1],nextLevelUpgrade.Increase * (IsPercent?100:1));
+			skillDetail.text += "\n"+string.Format(Localization.Localize("SkillNextDesc") +(unitIndex < desc.Length ? desc[unitIndex].ToString() : ""),nextLevelUpgrade.Increase * (IsPercent?100:1));
 		
 		
 		if(nextLevelUpgrade == null)

@@ -33,6 +33,7 @@ public class SoundManager : MonoBehaviour
         StopPlayGameMusic();
         // The indices are positions in PrefabManager.AllAudioClips and must stay in step with that
         // list.
+        StopCoroutine("DelayPlayInvincibleMusic");
         StopBackgroundSound(83);
     }
 
@@ -69,6 +70,7 @@ public class SoundManager : MonoBehaviour
 
     public void StopInvincibleMusic()
     {
+        StopCoroutine("DelayPlayInvincibleMusic");
         StopBackgroundSound(83);
     }
 

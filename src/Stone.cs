@@ -518,7 +518,7 @@ public class Stone : MonoBehaviour {
         PrefabManager.Instance.HideStoneTailEffect();
         isAnimColor = false;
         ShadowProjector.Instance.NotifyChangeStone(this);
-        renderer.material.SetColor("_Emission", Color.black);
+        renderer.material.SetColor("_Emission", emissionColor);
     }
 
     //无敌状态钻石动画

@@ -4,7 +4,7 @@ using UnityEngine;
 /// 石头光环效果
 /// </summary>
 public class StoneRingEffect:MonoBehaviour {
-    private Quaternion rot;
+    private Quaternion rot = Quaternion.identity;
     void Start() {
     }
     void Update() {
@@ -21,8 +21,9 @@ public class StoneRingEffect:MonoBehaviour {
         if (velocity == Vector3.zero)
             return;
         // Spin accumulates at the stone's own angular speed in degrees, e.g. 3.14 rad/s adds about
-        // 180 degrees per second.
-        rot.eulerAngles += new Vector3(speed * Time.deltaTime, 0, 0);
+        // 180 degrees per second. It is composed, not read back as Euler angles, so it turns full
+        // circles.
+        rot *= Quaternion.Euler(speed * Time.deltaTime, 0, 0);
         transform.rotation = Quaternion.LookRotation(velocity) * rot;
     }
 }

@@ -320,17 +320,17 @@ public class Utility
    public static Quaternion MyLookRotation(Vector3 forward, bool flip)
    {
        // forward should be unit length, or Acos gets a value outside -1..1. Acos gives 0..180, and
-       // z below 0 adds 180.
+       // z below 0 mirrors it.
        float flag = Vector3.Dot(forward, Vector3.right);
        float angle = Mathf.Acos(flag) * Mathf.Rad2Deg;
 
        if (forward.z < 0)
        {
-           angle += 180 ;
+           angle = -angle;
        }
           
        Quaternion q = new Quaternion();
-       q.SetEulerAngles(0, -angle, 0);  // The new LookRotation
+       q.SetEulerAngles(0, -angle * Mathf.Deg2Rad, 0);  // The new LookRotation; SetEulerAngles takes radians
        return q;
    }
 

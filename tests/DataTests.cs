@@ -88,7 +88,7 @@ public class DataTests
 			SafeGameData before = g.Data;
 			// What a memory editor does: change the stored number, not through Value.
 			FieldInfo big = typeof(SafeInt).GetField("integerBig", BindingFlags.Instance | BindingFlags.NonPublic);
-			big.SetValue(before.gold, (int)big.GetValue(before.gold) + 90000);
+			big.SetValue(before.gold, (long)big.GetValue(before.gold) + 90000);
 			Assert.NotEqual(0, before.gold.Value);
 			g.Do("wait 1");
 			Assert.NotSame(before, g.Data);

@@ -275,4 +275,31 @@ public class RunRuleTests
 			Assert.Contains(8, PropsOnTheTrack(Run(g), 150, 8));
 		}
 	}
+
+	[Fact]
+	public void J4_WalkingPropsWalkEveryWay_TheStoneRingTurnsFullCircles()
+	{
+		using (Game g = new Game())
+		{
+			Run(Player(g, 6, 3));
+			GameObject ring = EngineHost.AllObjects.First(o => o != null && o.activeInHierarchy && o.GetComponent<StoneRingEffect>() != null);
+			GameObject[] chickens = new[] { 60f, 90f, 120f }.Select(m => { PlaceAhead(7, m); return placed; }).ToArray();
+			Vector3[] last = chickens.Select(c => c.transform.position).ToArray();
+			bool walkedPlusXOrZ = false;
+			float lowestRingUp = 1;
+			for (int i = 0; i < 120; i++)
+			{
+				g.Host.Frames(1);
+				lowestRingUp = Mathf.Min(lowestRingUp, (ring.transform.rotation * Vector3.up).y);
+				for (int c = 0; c < chickens.Length; c++)
+				{
+					Vector3 step = chickens[c].transform.position - last[c];
+					walkedPlusXOrZ |= step.x > 0.001f || step.z > 0.001f;
+					last[c] = chickens[c].transform.position;
+				}
+			}
+			Assert.True(walkedPlusXOrZ, "the chickens only walked toward -x and -z");
+			Assert.True(lowestRingUp < -0.9f, "ring up.y never below " + lowestRingUp);
+		}
+	}
 }

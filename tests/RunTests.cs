@@ -253,7 +253,7 @@ public class RunTests
 	{
 		using (Game g = new Game())
 		{
-			SecondRun(g);
+			FirstRun(g);
 			WaitFor(g, "Multipler: x4");
 			Assert.Equal(StoneStatus.Invincible, TheStone.TheStoneStatus);
 			g.Do("wait 1");
