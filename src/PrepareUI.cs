@@ -276,8 +276,9 @@ public class PrepareUI : MonoBehaviour
             // 没有满级
             BuffMaxDescs[BuffIndex].text = Localization.Get("maxedTo") + "\n" + (Utility.Float2Int(skillArr[skillArr.Length - 1].Increase * (NeedTimes100 ? 100 : 1))).ToString();
             // Adds the one character after the first '}' of the format, such as '%', after the max
-            // value; the text must have a character after its placeholder.
-            BuffMaxDescs[BuffIndex].text += text[text.IndexOf('}') + 1];
+            // value; none when the placeholder ends the text.
+            int unitIndex = text.IndexOf('}') + 1;
+            BuffMaxDescs[BuffIndex].text += unitIndex < text.Length ? text[unitIndex].ToString() : "";
 
             BuffMaxOKButtons[BuffIndex].SetActive(false);
             BuffMaxPrice[BuffIndex].SetActive(true);

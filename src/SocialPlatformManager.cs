@@ -38,9 +38,9 @@ public class SocialPlatformManager : MonoBehaviour {
         haveInited = true;
 
         bool usefacebook = false;
-        // Outside the editor Chinese-language devices use Weibo and all others use Facebook; the
-        // editor always uses Facebook.
-        if (!Application.isEditor)
+        // On Android Chinese-language devices use Weibo (its back end is Android's) and all others
+        // use Facebook; the editor and other platforms always use Facebook.
+        if (Application.platform == RuntimePlatform.Android)
         {
 
             if (Utility.IsChineseLanguage())
