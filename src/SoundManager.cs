@@ -33,8 +33,7 @@ public class SoundManager : MonoBehaviour
         StopPlayGameMusic();
         // The indices are positions in PrefabManager.AllAudioClips and must stay in step with that
         // list.
-        StopCoroutine("DelayPlayInvincibleMusic");
-        StopBackgroundSound(83);
+        StopInvincibleMusic();
     }
 
     public void StopMainUIMusic()
